@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.XR.WSA;
+
+public class ItemAction : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
