@@ -1,0 +1,768 @@
+// Stand-in for Unity core (UnityEngine): the object tree, Unity's null, messages, coroutines,
+// Time, Input, Debug, Application, Screen, PlayerPrefs, Resources and the attributes. The host
+// (Unity's player loop) is played by Host.Step.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool destroyed;
+        string _name = string.Empty;
+        public virtual string name { get => _name; set => _name = value; }
+        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
+
+        static bool Dead(Object o) => o is null || o.destroyed;
+        public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !Dead(o);
+        public override bool Equals(object o) => o is Object u ? this == u : o is null && destroyed;
+        public override int GetHashCode() => base.GetHashCode();
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+
+        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.scene = Engine.DontDestroyScene;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
+        public static Object Instantiate(Object original) => Engine.Clone(original, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            T copy = (T)Engine.Clone(original, null);
+            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+            if (t != null) { t.position = position; t.rotation = rotation; }
+            return copy;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var list = new List<Object>();
+            foreach (GameObject go in Engine.Objects.ToArray())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type == typeof(GameObject)) { list.Add(go); continue; }
+                foreach (Component c in go.components)
+                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) list.Add(c);
+            }
+            return list.ToArray();
+        }
+    }
+
+    static class RuntimeHelpers
+    {
+        public static int GetHashCode(object o) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o);
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = type.Name;
+            return so;
+        }
+    }
+
+    public class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool isAsset;
+        internal string scene;
+        bool active = true;
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] types) : this(name, false)
+        {
+            foreach (Type t in types) AddComponent(t);
+        }
+        internal GameObject(string name, bool asset)
+        {
+            this.name = name;
+            isAsset = asset;
+            components.Add(new RectTransform { gameObject = this });
+            if (!asset) { scene = Engine.ActiveScene; Engine.Objects.Add(this); }
+        }
+
+        public GameObject gameObject => this;
+        public Transform transform => (Transform)components[0];
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public SceneManagement.Scene sceneInfo => new SceneManagement.Scene(transform.root.gameObject.scene);
+
+        public void SetActive(bool value)
+        {
+            if (active == value) return;
+            bool was = activeInHierarchy;
+            if (!value) Engine.ChangeActive(this, false, was);
+            active = value;
+            if (value && !was && activeInHierarchy) Engine.ChangeActive(this, true, false);
+        }
+
+        public bool CompareTag(string t) => tag == t;
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            components.Add(c);
+            if (!isAsset && activeInHierarchy) Engine.Awaken(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        internal Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return null;
+            Component c = GetComponent(type);
+            if (c != null) return c;
+            foreach (Transform child in transform.children)
+            {
+                c = child.gameObject.GetComponentInChildren(type, includeInactive);
+                if (c != null) return c;
+            }
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            if (includeInactive || activeInHierarchy)
+            {
+                list.AddRange(GetComponents<T>());
+                foreach (Transform child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+            }
+            return list.ToArray();
+        }
+
+        /// <summary>Calls the method of that name on every script of this object, private ones too.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            if (!activeInHierarchy) return;
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour mb && !c.destroyed) Engine.Call(mb, methodName, value);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag) =>
+            Engine.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy && !g.destroyed);
+        public static GameObject[] FindGameObjectsWithTag(string tag) =>
+            Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy && !g.destroyed).ToArray();
+        public static GameObject Find(string name) =>
+            Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && !g.destroyed);
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public bool CompareTag(string t) => gameObject.tag == t;
+        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (gameObject.isAsset || !gameObject.activeInHierarchy || !awoken) return;
+                Engine.Call(this, value ? "OnEnable" : "OnDisable");
+            }
+        }
+        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
+        internal bool awoken, started;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName)
+        {
+            MethodInfo m = Engine.Find(GetType(), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
+        }
+        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
+        public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.Routines) if (c.owner == this && c.methodName == methodName) c.done = true; }
+        public void StopAllCoroutines() { foreach (Coroutine c in Engine.Routines) if (c.owner == this) c.done = true; }
+        public void Invoke(string methodName, float time) => StartCoroutine(Engine.Delay(() => Engine.Call(this, methodName), time));
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform _parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition = Vector3.zero;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent { get => _parent; set => SetParent(value, true); }
+        public Transform root => _parent == null ? this : _parent.root;
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
+
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position; Quaternion rot = rotation;
+            bool was = gameObject.activeInHierarchy;
+            _parent?.children.Remove(this);
+            _parent = p;
+            p?.children.Add(this);
+            if (p != null && !gameObject.isAsset) gameObject.scene = p.root.gameObject.scene;
+            if (worldPositionStays) { position = pos; rotation = rot; }
+            if (!gameObject.isAsset) Engine.ParentChanged(gameObject, was);
+        }
+
+        public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+        public Vector3 position
+        {
+            get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
+            set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => _parent == null ? localRotation : _parent.rotation * localRotation;
+            set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
+        }
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
+        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
+        public void Rotate(Vector3 euler) => localRotation = localRotation * Quaternion.Euler(euler);
+        public void Translate(Vector3 d) => position += rotation * d;
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin, anchorMax = Vector2.one, offsetMin, offsetMax, sizeDelta, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+    }
+
+    /// <summary>A running coroutine; it ends with its object.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object waitingOn;
+        internal float waitStart;
+        internal int lastFrame = -1;
+        internal bool done;
+    }
+
+    public class YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+
+    /// <summary>Unity's player loop: objects, messages, coroutines and scene loads.</summary>
+    static class Engine
+    {
+        internal const string DontDestroyScene = "DontDestroyOnLoad";
+        internal static readonly List<GameObject> Objects = new List<GameObject>();
+        internal static readonly List<Coroutine> Routines = new List<Coroutine>();
+        static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
+        internal static string ActiveScene = "Title_Download";
+        internal static readonly List<string> LoadedScenes = new List<string> { "Title_Download" };
+        internal static int Frame;
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
+        internal static MethodInfo Find(Type type, string name)
+        {
+            if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+                if (m != null) break;
+            }
+            return methods[(type, name)] = m;
+        }
+
+        internal static void Call(Component c, string name, object arg = null)
+        {
+            MethodInfo m = Find(c.GetType(), name);
+            if (m == null) return;
+            object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
+            object r;
+            try { r = m.Invoke(c, args); }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            if (r is IEnumerator e2 && c is MonoBehaviour mb) StartCoroutine(mb, e2);
+        }
+
+        internal static void Awaken(Component c)
+        {
+            if (!(c is Behaviour b)) return;
+            if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
+            if (b.enabled && !b.destroyed) Call(b, "OnEnable");
+        }
+
+        static IEnumerable<GameObject> Tree(GameObject go) =>
+            new[] { go }.Concat(go.transform.children.ToList().SelectMany(t => Tree(t.gameObject)));
+
+        internal static void ChangeActive(GameObject go, bool on, bool wasActive)
+        {
+            if (on)
+            {
+                foreach (GameObject g in Tree(go).ToList())
+                    if (g.activeInHierarchy) foreach (Component c in g.components.ToList()) Awaken(c);
+            }
+            else if (wasActive)
+            {
+                foreach (GameObject g in Tree(go).ToList())
+                    if (g.activeInHierarchy)
+                        foreach (Component c in g.components.ToList())
+                            if (c is Behaviour b && b.enabled && b.awoken) Call(b, "OnDisable");
+            }
+        }
+
+        internal static void ParentChanged(GameObject go, bool wasActive)
+        {
+            if (!wasActive && go.activeInHierarchy) ChangeActive(go, true, false);
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine { owner = owner };
+            c.stack.Push(routine);
+            Routines.Add(c);
+            Advance(c);
+            return c;
+        }
+
+        internal static IEnumerator Delay(Action a, float t) { yield return new WaitForSeconds(t); a(); }
+
+        static bool Waiting(Coroutine c)
+        {
+            switch (c.waitingOn)
+            {
+                case null: return false;
+                case WaitForSeconds w: return Time.time - c.waitStart < w.seconds - 1e-5f;
+                case Coroutine other: return !other.done;
+                case CustomYieldInstruction y: return y.keepWaiting;
+                case AsyncOperation op: return !op.isDone;
+                default: return false;
+            }
+        }
+
+        static void Advance(Coroutine c)
+        {
+            c.lastFrame = Frame;
+            c.waitingOn = null;
+            while (c.stack.Count > 0)
+            {
+                IEnumerator top = c.stack.Peek();
+                if (!top.MoveNext()) { c.stack.Pop(); continue; }
+                object y = top.Current;
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+                c.waitingOn = y is int ? null : y;
+                c.waitStart = Time.time;
+                if (y is CustomYieldInstruction ci && !ci.keepWaiting) continue;
+                return;
+            }
+            c.done = true;
+        }
+
+        static bool Alive(Behaviour b) => !b.destroyed && !b.gameObject.destroyed && b.gameObject.activeInHierarchy;
+
+        internal static void Step(float dt)
+        {
+            Frame++;
+            Time.deltaTime = dt;
+            Time.time += dt;
+            Time.frameCount = Frame;
+            foreach (Behaviour b in Behaviours())
+                if (!b.started && b.awoken && b.enabled && Alive(b)) { b.started = true; Call(b, "Start"); }
+            foreach (Behaviour b in Behaviours())
+                if (b.started && b.enabled && Alive(b)) Call(b, "Update");
+            foreach (Coroutine c in Routines.ToList())
+            {
+                if (c.done) continue;
+                if (c.owner.destroyed || c.owner.gameObject.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
+                if (c.lastFrame == Frame || Waiting(c)) continue;
+                Advance(c);
+            }
+            Routines.RemoveAll(c => c.done);
+            foreach (Component c in Objects.ToList().SelectMany(g => g.components.ToList()))
+                if (c is ITicking t && !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) t.Tick(dt);
+            foreach (var (obj, at) in pendingDestroy.ToList())
+                if (at <= Time.time) { pendingDestroy.Remove((obj, at)); DestroyNow(obj); }
+            Input.EndFrame();
+            SceneManagement.SceneManager.Tick();
+        }
+
+        static List<Behaviour> Behaviours() =>
+            Objects.ToList().SelectMany(g => g.components.ToList()).OfType<Behaviour>().ToList();
+
+        internal static void Destroy(Object obj, float t)
+        {
+            if (obj is null) return;
+            pendingDestroy.Add((obj, Time.time + t));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj is null || obj.destroyed) return;
+            if (obj is GameObject go)
+            {
+                bool wasActive = go.activeInHierarchy;
+                foreach (GameObject g in Tree(go).Reverse().ToList())
+                {
+                    foreach (Component c in g.components.ToList())
+                    {
+                        if (c is Behaviour b && b.awoken && !go.isAsset)
+                        {
+                            if (wasActive && b.enabled && g.activeInHierarchy) Call(b, "OnDisable");
+                            Call(b, "OnDestroy");
+                        }
+                        c.destroyed = true;
+                    }
+                    g.destroyed = true;
+                    Objects.Remove(g);
+                }
+                go.transform._parent?.children.Remove(go.transform);
+            }
+            else if (obj is Component c)
+            {
+                if (c is Transform) return;
+                if (c is Behaviour b && b.awoken)
+                {
+                    if (b.enabled && c.gameObject.activeInHierarchy) Call(b, "OnDisable");
+                    Call(b, "OnDestroy");
+                }
+                c.destroyed = true;
+                c.gameObject.components.Remove(c);
+            }
+            else obj.destroyed = true;
+        }
+
+        /// <summary>Copies an object, its children, components and fields, pointing copied references at the copies.</summary>
+        internal static Object Clone(Object original, Transform parent)
+        {
+            if (original is ScriptableObject so)
+            {
+                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
+                CopyFields(so, copy, new Dictionary<object, object>());
+                copy.name = so.name + "(Clone)";
+                return copy;
+            }
+            GameObject src = original as GameObject ?? ((Component)original).gameObject;
+            var map = new Dictionary<object, object>();
+            GameObject root = CloneTree(src, map);
+            root.name = src.name + "(Clone)";
+            foreach (var pair in map.ToList())
+                if (pair.Key is Component a && !(a is Transform)) CopyFields(a, pair.Value, map);
+            root.transform.localPosition = src.transform.localPosition;
+            root.transform.localRotation = src.transform.localRotation;
+            foreach (GameObject g in Tree(root).ToList())
+            {
+                g.isAsset = false;
+                g.scene = ActiveScene;
+                Objects.Add(g);
+            }
+            if (parent != null) root.transform.SetParent(parent, false);
+            if (root.activeInHierarchy)
+                foreach (GameObject g in Tree(root).ToList())
+                    if (g.activeInHierarchy) foreach (Component c in g.components.ToList()) Awaken(c);
+            return original is GameObject ? root : (Object)map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
+        {
+            var go = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            if (!src.activeSelf) go.SetActive(false);
+            map[src] = go;
+            map[src.transform] = go.transform;
+            Transform t = go.transform, s = src.transform;
+            t.localPosition = s.localPosition; t.localRotation = s.localRotation; t.localScale = s.localScale;
+            foreach (Component c in src.components.Skip(1))
+            {
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.gameObject = go;
+                go.components.Add(copy);
+                map[c] = copy;
+            }
+            foreach (Transform child in s.children)
+            {
+                GameObject cg = CloneTree(child.gameObject, map);
+                cg.transform._parent = t;
+                t.children.Add(cg.transform);
+            }
+            return go;
+        }
+
+        static void CopyFields(object from, object to, Dictionary<object, object> map)
+        {
+            for (Type type = from.GetType(); type != null && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (type == typeof(Behaviour) && f.Name != "_enabled") continue;
+                    object v = f.GetValue(from);
+                    if (v != null && map.TryGetValue(v, out object mapped)) v = mapped;
+                    else if (v is Array arr && !(v is string))
+                    {
+                        var copy = (Array)arr.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                        {
+                            object e = copy.GetValue(i);
+                            if (e != null && map.TryGetValue(e, out object me)) copy.SetValue(me, i);
+                        }
+                        v = copy;
+                    }
+                    f.SetValue(to, v);
+                }
+        }
+
+        internal static void Reset(string scene)
+        {
+            foreach (GameObject g in Objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            Objects.Clear();
+            Routines.Clear();
+            pendingDestroy.Clear();
+            ActiveScene = scene;
+            LoadedScenes.Clear();
+            LoadedScenes.Add(scene);
+            SceneManagement.SceneManager.Reset();
+            Time.time = 0; Time.deltaTime = 0; Frame = 0;
+            Input.Reset();
+        }
+
+        /// <summary>Ends every object of the scenes that a Single load replaces.</summary>
+        internal static void UnloadScenes(Func<string, bool> which)
+        {
+            foreach (GameObject g in Objects.Where(g => g.transform.parent == null && which(g.scene)).ToList()) DestroyNow(g);
+        }
+    }
+
+    /// <summary>An engine component that the player loop advances each frame.</summary>
+    internal interface ITicking { void Tick(float dt); }
+
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime => deltaTime;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup => time;
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, P = 112, S = 115 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), next = new HashSet<KeyCode>();
+        internal static void Press(KeyCode key) => next.Add(key);
+        internal static void EndFrame() { down.Clear(); down.UnionWith(next); next.Clear(); }
+        internal static void Reset() { down.Clear(); next.Clear(); }
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKey(KeyCode key) => down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static int touchCount => 0;
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        static void Write(object message, LogType type)
+        {
+            string text = message?.ToString() ?? "Null";
+            Console.WriteLine((type == LogType.Error ? "[error] " : "[log] ") + text);
+            Application.Raise(text, type);
+        }
+        public static void Log(object message) => Write(message, LogType.Log);
+        public static void Log(object message, Object context) => Write(message, LogType.Log);
+        public static void LogWarning(object message) => Write(message, LogType.Warning);
+        public static void LogError(object message) => Write(message, LogType.Error);
+        public static void LogError(object message, Object context) => Write(message, LogType.Error);
+        public static void LogException(Exception e) => Write(e, LogType.Exception);
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+    }
+
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11, WindowsEditor = 7 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Raise(string text, LogType type) => logMessageReceived?.Invoke(text, string.Empty, type);
+        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.Japanese;
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isPlaying => true;
+        public static string version => "1.0.0";
+        public static string persistentDataPath => AppContext.BaseDirectory;
+        public static int targetFrameRate { get; set; } = 60;
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        public static void Quit() => Debug.Log("Quit");
+    }
+
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class Screen
+    {
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int width => 1920;
+        public static int height => 1080;
+    }
+
+    /// <summary>Kept in memory for the run.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void DeleteKey(string key) => values.Remove(key);
+        public static void DeleteAll() => values.Clear();
+        public static void Save() { }
+    }
+
+    /// <summary>Reads Resources/&lt;path&gt;.json beside the program: a GameObject prefab as AssetBundle's files hold one.</summary>
+    public static class Resources
+    {
+        public static Object Load(string path)
+        {
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            if (!System.IO.File.Exists(file)) return null;
+            return AssetBundle.ReadAsset(System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement, typeof(GameObject));
+        }
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+    }
+
+    public struct LayerMask
+    {
+        static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Fade", "Character", "Face", "Item", "VRRay" };
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        public static int NameToLayer(string layerName) => names.IndexOf(layerName);
+        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : string.Empty;
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            foreach (string n in layerNames) { int i = NameToLayer(n); if (i >= 0) m |= 1 << i; }
+            return m;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
+    [AttributeUsage(AttributeTargets.Class)] public class DefaultExecutionOrder : Attribute { public DefaultExecutionOrder(int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+        public void RemoveAllListeners() => listeners.Clear();
+        public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg); }
+    }
+}
