@@ -967,6 +967,8 @@ public class TouchSceneMode : MonoBehaviour
 
     public void PlayMovie()
     {
+        moviePlayer.url = strMovieUrl;
+        moviePlayer.Play();
     }
 
     public void PlaySe(int num)

@@ -354,8 +354,9 @@ namespace UnityEngine
             if (m == null) return;
             object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
             object r;
+            // As in Unity, an exception in a message is logged and the frame goes on.
             try { r = m.Invoke(c, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return; }
             if (r is IEnumerator e2 && c is MonoBehaviour mb) StartCoroutine(mb, e2);
         }
 
@@ -421,7 +422,10 @@ namespace UnityEngine
             while (c.stack.Count > 0)
             {
                 IEnumerator top = c.stack.Peek();
-                if (!top.MoveNext()) { c.stack.Pop(); continue; }
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); break; }
+                if (!more) { c.stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
                 c.waitingOn = y is int ? null : y;
@@ -640,7 +644,7 @@ namespace UnityEngine
         static void Write(object message, LogType type)
         {
             string text = message?.ToString() ?? "Null";
-            Console.WriteLine((type == LogType.Error ? "[error] " : "[log] ") + text);
+            Console.WriteLine((type == LogType.Error || type == LogType.Exception ? "[error] " : "[log] ") + text);
             Application.Raise(text, type);
         }
         public static void Log(object message) => Write(message, LogType.Log);

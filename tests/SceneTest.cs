@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class SceneTest
+public abstract class SceneTest : IDisposable
 {
     protected readonly List<string> log = new List<string>();
 
@@ -19,6 +19,9 @@ public abstract class SceneTest
         ScreenFadeManager.isPlaying = false;
         Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text);
     }
+
+    /// <summary>No script threw in a message or coroutine.</summary>
+    public void Dispose() => Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
 
     /// <summary>A new object, inactive until Activate, under an optional parent.</summary>
     protected static GameObject Make(string name, GameObject parent = null)
