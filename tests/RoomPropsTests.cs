@@ -71,9 +71,9 @@ public class RoomPropsTests : SceneTest
         clock.SetActive(true);
         Host.Step();
         DateTime now = DateTime.Now;
-        float Wrap(float x) => ((x % 360) + 360) % 360;
-        Assert.Equal(Wrap(now.Hour * 30 + now.Minute * 0.5f + 60), hour.localEulerAngles.z, 0);
-        Assert.Equal(Wrap(now.Minute * 6 + now.Second * 0.1f - 60), minute.localEulerAngles.z, 0);
+        float Off(float expected, float actual) => Math.Abs(((expected - actual) % 360 + 540) % 360 - 180);
+        Assert.True(Off(now.Hour * 30 + now.Minute * 0.5f + 60, hour.localEulerAngles.z) < 0.5f);
+        Assert.True(Off(now.Minute * 6 + now.Second * 0.1f - 60, minute.localEulerAngles.z) < 0.5f);
     }
 
     [Fact]
