@@ -19,7 +19,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
         public float speed = 1f;
-        public bool applyRootMotion;
 
         public void SetTrigger(string name) => parameters[name] = true;
         public void ResetTrigger(string name) => parameters[name] = false;
@@ -27,8 +26,6 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) =>
             layers[layer < 0 ? 0 : layer] = new AnimatorStateInfo { state = stateName, normalizedTime = normalizedTime };
@@ -64,7 +61,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
 
@@ -72,7 +68,6 @@ namespace UnityEngine
         public void Play() { if (clip == null) return; time = 0; isPlaying = true; }
         public void Stop() { isPlaying = false; time = 0; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { if (clip != null) isPlaying = true; }
         public void PlayOneShot(AudioClip c) => Debug.Log("PlayOneShot: " + (c == null ? "null" : c.name));
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
 

@@ -27,7 +27,6 @@ namespace UnityEngine
         bool _enabled = true;
         public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger;
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
         /// <summary>World-space axis-aligned bounds.</summary>
         internal virtual (Vector3 min, Vector3 max) Bounds() => (transform.position, transform.position);
         internal virtual bool Raycast(Ray ray, out float distance)
@@ -88,7 +87,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
     }
 
@@ -97,7 +95,6 @@ namespace UnityEngine
         bool _enabled = true;
         public bool enabled { get => _enabled; set => _enabled = value; }
         public Vector3 randomAcceleration;
-        public Vector3 externalAcceleration;
     }
 
     public static class Physics

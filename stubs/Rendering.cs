@@ -15,9 +15,7 @@ namespace UnityEngine
         public static Shader Find(string name) => shaders.TryGetValue(name, out Shader s) ? s : shaders[name] = new Shader { name = name };
     }
 
-    public class Texture : Object { public int width, height; }
-    public class Texture2D : Texture { public Texture2D(int width, int height) { this.width = width; this.height = height; } }
-    public class RenderTexture : Texture { }
+    public class Texture : Object { }
     public class Sprite : Object { }
 
     public class Material : Object
@@ -30,7 +28,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => floats[name] = value;
-        public bool HasProperty(string name) => floats.ContainsKey(name);
     }
 
     public class Renderer : Component
@@ -44,13 +41,10 @@ namespace UnityEngine
             set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
         }
         public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
-    public enum LightType { Spot, Directional, Point }
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; public LightType type = LightType.Directional; }
+    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
@@ -60,7 +54,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f, farClipPlane = 1000f, fieldOfView = 60f, aspect = 16f / 9f;
         public int cullingMask = -1;
         public float depth;
-        public RenderTexture targetTexture;
         public int renderCount { get; private set; }
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
@@ -128,7 +121,6 @@ namespace UnityEngine.XR
 {
     public static class XRDevice
     {
-        public static bool isPresent => false;
         public static void DisableAutoXRCameraTracking(Camera camera, bool disabled) { }
     }
 }
@@ -141,7 +133,6 @@ namespace UnityEngine.Video
     {
         public VideoClip clip;
         public string url;
-        public bool isLooping;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;

@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         public Scene(string name) { this.name = name; }
-        public bool isLoaded => Engine.LoadedScenes.Contains(name);
     }
 
     public static class SceneManager

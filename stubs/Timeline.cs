@@ -49,7 +49,6 @@ namespace UnityEngine.Playables
     {
         public float deltaTime;
         public float weight;
-        public float effectiveWeight => weight;
     }
 
     public interface IPlayableAsset
@@ -68,8 +67,6 @@ namespace UnityEngine.Playables
     {
         public virtual void OnGraphStart(Playable playable) { }
         public virtual void OnGraphStop(Playable playable) { }
-        public virtual void OnPlayableCreate(Playable playable) { }
-        public virtual void OnPlayableDestroy(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
         public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
         public virtual void PrepareFrame(Playable playable, FrameData info) { }
@@ -144,12 +141,10 @@ namespace UnityEngine.Playables
     }
 
     public enum PlayState { Paused, Playing }
-    public enum DirectorWrapMode { Hold, Loop, None }
 
     public class PlayableDirector : Behaviour, IExposedPropertyTable, ITicking
     {
         public PlayableAsset playableAsset;
-        public DirectorWrapMode extrapolationMode = DirectorWrapMode.Hold;
         public double time;
         public double duration => playableAsset?.duration ?? 0;
         public PlayableGraph playableGraph { get; private set; }

@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class CanvasRenderer : Component { }
@@ -34,7 +33,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Text : Graphic
@@ -51,11 +49,7 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour { public bool interactable = true; }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 
     public class InputField : Selectable { public string text = string.Empty; }
 }
