@@ -45,7 +45,7 @@ public class TextSwitcherMixerBehaviour : PlayableBehaviour
             blendedFontSize += input.fontSize * inputWeight;
             totalWeight += inputWeight;
 
-            if (inputWeight > greatestWeight && languageNumber < input.text.Length)
+            if (inputWeight > greatestWeight)
             {
                 trackBinding.text = input.text[languageNumber];
                 greatestWeight = inputWeight;

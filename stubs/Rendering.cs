@@ -56,7 +56,7 @@ namespace UnityEngine
         public float depth;
         public int renderCount { get; private set; }
 
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
 
         public Ray ViewportPointToRay(Vector3 p)
         {

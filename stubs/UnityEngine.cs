@@ -54,7 +54,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (type == typeof(GameObject)) { list.Add(go); continue; }
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) list.Add(c);
+                    if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
             }
             return list.ToArray();
         }

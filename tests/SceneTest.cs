@@ -17,11 +17,17 @@ public abstract class SceneTest : IDisposable
         Host.Reset(scene);
         ScreenFadeManager.isFade = false;
         ScreenFadeManager.isPlaying = false;
-        Application.logMessageReceived += (text, stack, type) => log.Add(type + ": " + text);
+        Application.logMessageReceived += Record;
     }
 
+    void Record(string text, string stack, LogType type) => log.Add(type + ": " + text);
+
     /// <summary>No script threw in a message or coroutine.</summary>
-    public void Dispose() => Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+    public void Dispose()
+    {
+        Application.logMessageReceived -= Record;
+        Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+    }
 
     /// <summary>A new object, inactive until Activate, under an optional parent.</summary>
     protected static GameObject Make(string name, GameObject parent = null)
