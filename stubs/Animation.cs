@@ -24,8 +24,6 @@ namespace UnityEngine
         public void ResetTrigger(string name) => parameters[name] = false;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) =>
             layers[layer < 0 ? 0 : layer] = new AnimatorStateInfo { state = stateName, normalizedTime = normalizedTime };
@@ -47,21 +45,17 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
     public class AudioSource : Behaviour, ITicking
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public float time { get; set; }
+        float time;
         public bool isPlaying { get; private set; }
 
         void Awake() { if (playOnAwake && clip != null) Play(); }
@@ -69,7 +63,6 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; time = 0; }
         public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) => Debug.Log("PlayOneShot: " + (c == null ? "null" : c.name));
-        public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
 
         void ITicking.Tick(float dt)
         {
@@ -86,14 +79,10 @@ namespace UnityEngine
     public class ParticleSystem : Component, ITicking
     {
         /// <summary>How long an emitted particle lives, in seconds.</summary>
-        public const float Lifetime = 1f;
+        const float Lifetime = 1f;
         readonly List<float> ages = new List<float>();
         public int particleCount => ages.Count;
-        public bool isPlaying { get; private set; }
         public void Emit(int count) { for (int i = 0; i < count; i++) ages.Add(0); }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Clear() => ages.Clear();
 
         void ITicking.Tick(float dt)
         {

@@ -11,15 +11,11 @@ namespace UnityEngine
         public Vector3 origin;
         public Vector3 direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public class Collider : Component
@@ -112,16 +108,13 @@ namespace UnityEngine
                 if (c.Raycast(ray, out float d) && d <= maxDistance && d < best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             return hitInfo.collider != null;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray, out _, maxDistance, layerMask);
 
         static bool Overlap((Vector3 min, Vector3 max) a, Vector3 center, Vector3 half)
         {

@@ -25,7 +25,6 @@ namespace UnityEngine
         public Texture mainTexture;
         public Color color = Color.white;
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? "Material"; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => floats[name] = value;
     }
@@ -44,14 +43,14 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
 
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
+    public class Light : Behaviour { public float intensity = 1f; }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f, fieldOfView = 60f, aspect = 16f / 9f;
+        public float nearClipPlane = 0.3f, fieldOfView = 60f, aspect = 16f / 9f;
         public int cullingMask = -1;
         public float depth;
         public int renderCount { get; private set; }
@@ -131,11 +130,9 @@ namespace UnityEngine.Video
 
     public class VideoPlayer : Behaviour
     {
-        public VideoClip clip;
         public string url;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;
-        public void Stop() => isPlaying = false;
     }
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
     public interface IExposedPropertyTable
     {
         Object GetReferenceValue(PropertyName id, out bool idValid);
-        void SetReferenceValue(PropertyName id, Object value);
-        void ClearReferenceValue(PropertyName id);
     }
 
     [Serializable]
@@ -90,9 +88,7 @@ namespace UnityEngine.Playables
     {
         internal PlayableNode node;
         internal Playable(PlayableNode node) { this.node = node; }
-        public static Playable Null => default;
         public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable(new PlayableNode(graph, null, inputCount));
-        public bool IsValid() => node != null;
         public int GetInputCount() => node?.inputs.Count ?? 0;
         public Playable GetInput(int index) => new Playable(node.inputs[index]);
         public float GetInputWeight(int index) => node.weights[index];
@@ -135,12 +131,10 @@ namespace UnityEngine.Playables
         public bool IsValid() => data != null && data.valid;
         public bool IsPlaying() => IsValid() && data.playing;
         public void Play() { if (IsValid()) data.playing = true; }
-        public void Stop() { if (IsValid()) data.playing = false; }
         public void Destroy() { if (data != null) data.valid = false; }
         public IExposedPropertyTable GetResolver() => data?.resolver;
     }
 
-    public enum PlayState { Paused, Playing }
 
     public class PlayableDirector : Behaviour, IExposedPropertyTable, ITicking
     {
@@ -148,7 +142,6 @@ namespace UnityEngine.Playables
         public double time;
         public double duration => playableAsset?.duration ?? 0;
         public PlayableGraph playableGraph { get; private set; }
-        public PlayState state => playableGraph.IsPlaying() ? PlayState.Playing : PlayState.Paused;
 
         readonly Dictionary<PropertyName, Object> references = new Dictionary<PropertyName, Object>();
         readonly Dictionary<Object, Object> bindings = new Dictionary<Object, Object>();
@@ -160,7 +153,6 @@ namespace UnityEngine.Playables
 
         public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = references.TryGetValue(id, out Object v); return v; }
         public void SetReferenceValue(PropertyName id, Object value) => references[id] = value;
-        public void ClearReferenceValue(PropertyName id) => references.Remove(id);
         public void SetGenericBinding(Object key, Object value) => bindings[key] = value;
         public Object GetGenericBinding(Object key) => bindings.TryGetValue(key, out Object v) ? v : null;
 
@@ -200,8 +192,6 @@ namespace UnityEngine.Playables
             playableGraph = graph;
         }
 
-        public void Play() { if (!playableGraph.IsValid()) Evaluate(); playableGraph.Play(); }
-        public void Pause() => playableGraph.Stop();
 
         public void Stop()
         {

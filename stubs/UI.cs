@@ -16,7 +16,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
     }
 
     public class CanvasRenderer : Component { }

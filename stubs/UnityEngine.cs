@@ -32,16 +32,7 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.scene = Engine.DontDestroyScene;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
-        public static Object Instantiate(Object original) => Engine.Clone(original, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Engine.Clone(original, null);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Clone(original as GameObject);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
@@ -80,12 +71,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] types) : this(name, false)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -108,8 +94,6 @@ namespace UnityEngine
             if (value && !was && activeInHierarchy) Engine.ChangeActive(this, true, false);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -122,30 +106,18 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        internal Component GetComponentInChildren(Type type, bool includeInactive)
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
+        Component GetComponentInChildren(Type type)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
+            if (!activeInHierarchy) return null;
             Component c = GetComponent(type);
             if (c != null) return c;
             foreach (Transform child in transform.children)
             {
-                c = child.gameObject.GetComponentInChildren(type, includeInactive);
+                c = child.gameObject.GetComponentInChildren(type);
                 if (c != null) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                list.AddRange(GetComponents<T>());
-                foreach (Transform child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            }
-            return list.ToArray();
         }
 
         /// <summary>Calls the method of that name on every script of this object, private ones too.</summary>
@@ -167,13 +139,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => gameObject.tag == t;
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
@@ -202,12 +169,9 @@ namespace UnityEngine
             MethodInfo m = Engine.Find(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.Routines) if (c.owner == this && c.methodName == methodName) c.done = true; }
-        public void Invoke(string methodName, float time) => StartCoroutine(Engine.Delay(() => Engine.Call(this, methodName), time));
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -219,7 +183,6 @@ namespace UnityEngine
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -249,7 +212,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -265,7 +227,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin, anchorMax = Vector2.one, offsetMin, offsetMax, sizeDelta, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin, anchorMax = Vector2.one, offsetMin, offsetMax, sizeDelta;
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
     }
@@ -274,7 +236,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal float waitStart;
@@ -308,7 +269,7 @@ namespace UnityEngine
     {
         internal const string DontDestroyScene = "DontDestroyOnLoad";
         internal static readonly List<GameObject> Objects = new List<GameObject>();
-        internal static readonly List<Coroutine> Routines = new List<Coroutine>();
+        static readonly List<Coroutine> Routines = new List<Coroutine>();
         static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
         internal static string ActiveScene = "Title_Download";
         internal static readonly List<string> LoadedScenes = new List<string> { "Title_Download" };
@@ -379,8 +340,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static IEnumerator Delay(Action a, float t) { yield return new WaitForSeconds(t); a(); }
-
         static bool Waiting(Coroutine c)
         {
             switch (c.waitingOn)
@@ -422,7 +381,6 @@ namespace UnityEngine
             Frame++;
             Time.deltaTime = dt;
             Time.time += dt;
-            Time.frameCount = Frame;
             foreach (Behaviour b in Behaviours())
                 if (!b.started && b.awoken && b.enabled && Alive(b)) { b.started = true; Call(b, "Start"); }
             foreach (Behaviour b in Behaviours())
@@ -489,34 +447,23 @@ namespace UnityEngine
         }
 
         /// <summary>Copies an object, its children, components and fields, pointing copied references at the copies.</summary>
-        internal static Object Clone(Object original, Transform parent)
+        internal static GameObject Clone(GameObject src)
         {
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<object, object>());
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
-            GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>();
             GameObject root = CloneTree(src, map);
             root.name = src.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component a && !(a is Transform)) CopyFields(a, pair.Value, map);
-            root.transform.localPosition = src.transform.localPosition;
-            root.transform.localRotation = src.transform.localRotation;
             foreach (GameObject g in Tree(root).ToList())
             {
                 g.isAsset = false;
                 g.scene = ActiveScene;
                 Objects.Add(g);
             }
-            if (parent != null) root.transform.SetParent(parent, false);
             if (root.activeInHierarchy)
                 foreach (GameObject g in Tree(root).ToList())
                     if (g.activeInHierarchy) foreach (Component c in g.components.ToList()) Awaken(c);
-            return original is GameObject ? root : (Object)map[original];
+            return root;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
@@ -593,7 +540,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32, P = 112 }
@@ -607,7 +553,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Debug
     {
@@ -618,9 +564,7 @@ namespace UnityEngine
             Application.Raise(text, type);
         }
         public static void Log(object message) => Write(message, LogType.Log);
-        public static void Log(object message, Object context) => Write(message, LogType.Log);
         public static void LogError(object message) => Write(message, LogType.Error);
-        public static void LogError(object message, Object context) => Write(message, LogType.Error);
         public static void LogException(Exception e) => Write(e, LogType.Exception);
     }
 
@@ -634,10 +578,7 @@ namespace UnityEngine
         internal static void Raise(string text, LogType type) => logMessageReceived?.Invoke(text, string.Empty, type);
         public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isPlaying => true;
-        public static string version => "1.0.0";
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Quit");
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -654,13 +595,10 @@ namespace UnityEngine
     /// <summary>Kept in memory for the run.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void SetInt(string key, int value) => values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out int v) ? v : defaultValue;
         public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save() { }
@@ -675,7 +613,6 @@ namespace UnityEngine
             if (!System.IO.File.Exists(file)) return null;
             return AssetBundle.ReadAsset(System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement, typeof(GameObject));
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public struct LayerMask
@@ -717,18 +654,11 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 
     [Serializable]
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg); }
-    }
+    public class UnityEvent<T0> { }
 }
 
 namespace UnityEngine
@@ -743,8 +673,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -758,7 +686,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -783,7 +710,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 Reflect(Vector3 d, Vector3 n) => d - 2f * Dot(d, n) * n;
         public override bool Equals(object o) => o is Vector3 v && this == v;
         public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2;
@@ -884,7 +810,6 @@ namespace UnityEngine
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public override bool Equals(object o) => o is Quaternion q && this == q;
         public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode();
-        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
     }
 
     public struct Color
@@ -915,13 +840,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-        public static float Abs(float v) => Math.Abs(v);
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
-        public static float Sqrt(float v) => (float)Math.Sqrt(v);
         public static float Sin(float v) => (float)Math.Sin(v);
-        public static float Cos(float v) => (float)Math.Cos(v);
         public static int RoundToInt(float v) => (int)Math.Round(v, MidpointRounding.ToEven);
 
         static readonly int[] perm = BuildPermutation();
@@ -956,6 +875,5 @@ namespace UnityEngine
         static System.Random rnd = new System.Random();
         public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rnd.Next(min, max);
-        public static float value => (float)rnd.NextDouble();
     }
 }
