@@ -92,9 +92,7 @@ public class CDPlayer : MonoBehaviour
     {
         if (next)
         {
-            // No wrap or bound check: moving past the last clip indexes out of range; clips and
-            // clipName must have matching lengths.
-            nowNumner = nowNumner + 1;
+            nowNumner = (nowNumner + 1) % clips.Length;
             audioSource.clip = clips[nowNumner];
             txtMusicTitle.text = clipName[nowNumner];
 
@@ -113,8 +111,7 @@ public class CDPlayer : MonoBehaviour
         }
         else
         {
-            // Going back from index 0 gives -1, which is out of range.
-            nowNumner = nowNumner - 1;
+            nowNumner = (nowNumner - 1 + clips.Length) % clips.Length;
             audioSource.clip = clips[nowNumner];
             txtMusicTitle.text = clipName[nowNumner];
             if (audioSource.isPlaying)

@@ -637,6 +637,7 @@ public class TCVRTutorial : MonoBehaviour
     /// </summary>
     private void SceneLoad()
     {
+        numCos = PlayerPrefs.GetInt("Costume");
         if (isReplay)
         {
             ScreenFadeManager.Instance.LoadSceneFade(TitleScene, 2f);
@@ -666,9 +667,6 @@ public class TCVRTutorial : MonoBehaviour
                         {
                             if (PlayerPrefs.GetInt("Greeting") == 1)
                             {
-                                // numCos is never changed here, so the first suffix in
-                                // strCostumeScene is always used; the array needs at least one
-                                // entry.
                                 ScreenFadeManager.Instance.LoadSceneFade(GreetingScene + strCostumeScene[numCos], 2f);
                             }
                             else

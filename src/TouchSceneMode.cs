@@ -486,6 +486,7 @@ public class TouchSceneMode : MonoBehaviour
         //画面切り替え中のイベント
         FadeOutEvent();
         isPoseChage = true;
+        coolPoseChange = 0.0f;
 
         //アイテム削除
         GameObject temp = null;

@@ -50,14 +50,9 @@ public class WindManager : MonoBehaviour
 
     private void Update()
     {
-        // With no source, the forces keep whatever was last assigned.
-        if (windObject == null)
-        {
-            return;
-        }
-
+        // With no source the wind stops, as it does out of range.
         // 位置検知
-        isWindActive = Ray();
+        isWindActive = windObject != null && Ray();
 
         // 風位置で挙動を変化
         if (isWindActive)
@@ -122,7 +117,7 @@ public class WindManager : MonoBehaviour
         // 入っていたら風計算
         if (windObject != null)
         {
-            // Update returns before this call when windObject is null.
+            // Update calls this only while windObject is set.
             v3 = windObject.forward;
         }
         else

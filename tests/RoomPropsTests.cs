@@ -38,6 +38,14 @@ public class RoomPropsTests : SceneTest
         Assert.False(wind.isWindActive);
         Assert.Equal(Vector3.zero, bone.springForce);
         Assert.Equal(Vector3.zero, wind.clothSkirt.randomAcceleration);
+
+        body.transform.position = new Vector3(1, 0, 0);
+        Host.Step();
+        Assert.NotEqual(Vector3.zero, bone.springForce);
+        wind.windObject = null;
+        Host.Step();
+        Assert.Equal(Vector3.zero, bone.springForce);
+        Assert.Equal(Vector3.zero, wind.clothSkirt.randomAcceleration);
     }
 
     [Fact]
@@ -110,8 +118,10 @@ public class RoomPropsTests : SceneTest
         cd.MusicSelect(true);
         Assert.Equal("Song B", title.text);
         Assert.True(source.isPlaying && source.clip.name == "b");
-        cd.MusicSelect(false);
+        cd.MusicSelect(true);
         Assert.Equal("Song A", title.text);
+        cd.MusicSelect(false);
+        Assert.Equal("Song B", title.text);
 
         cd.LoopSelecter();
         Assert.True(source.loop);

@@ -193,13 +193,15 @@ public class RoomTests : SceneTest
         Assert.False(ScreenFadeManager.isFade);
         Assert.Equal("Fan", chara.GetComponent<WindManager>().windObject.name);
 
+        float FadeSeconds() { float t = 0; do { Host.Step(); t += 0.1f; } while (ScreenFadeManager.isFade && t < 20); return t; }
         room.SceneLoadSelecter(true);
-        Host.Run(4f);
+        float fade = FadeSeconds();
         Assert.True(items == null);
         Assert.NotNull(GameObject.Find("Study2(Clone)"));
         Assert.Equal(new Vector3(-1, 0, 1), tfRoom.position);
-        Host.Run(3f);
         Assert.Null(chara.GetComponent<WindManager>().windObject);
+        room.SceneLoadSelecter(false);
+        Assert.Equal(fade, FadeSeconds(), 2);
     }
 
     [Fact]

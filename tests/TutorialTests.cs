@@ -24,6 +24,7 @@ public class TutorialTests : SceneTest
         PlayerPrefs.SetInt("TCVR", tcvrMode);
         ScreenFadeManager.Instance.name = "ScreenFadeManager";
         PlayerPrefs.SetInt("Greeting", 1);
+        PlayerPrefs.SetInt("Costume", 1);
         GameObject rig = Active("TCVR");
         tcvr = rig.AddComponent<TCVRBehaviour>();
         rig.AddComponent<TCVRBlink>();
@@ -68,7 +69,7 @@ public class TutorialTests : SceneTest
             new TCVRTutorial.TutorialObject { phase = TCVRTutorial.TutorialPhase.LOOK_AROUND, obj = gazeTarget, appearPosition = appear.transform },
             new TCVRTutorial.TutorialObject { phase = TCVRTutorial.TutorialPhase.TELEPORT_2, obj = Make("Exit") },
         });
-        Host.Set(tutorial, "strCostumeScene", new[] { "" });
+        Host.Set(tutorial, "strCostumeScene", new[] { "", "_Uniform" });
         Host.Set(tween, "tutorialPanel", Make("TutorialPanel").transform);
         Host.Set(tween, "tipsPanel", tipsPanel = Make("TipsPanel").transform);
         Host.Set(tween, "help", help = Make("Help").transform);
@@ -127,7 +128,7 @@ public class TutorialTests : SceneTest
         Assert.Contains("Log: PlayOneShot: SUCCESS", log);
         Assert.Contains("Log: PlayOneShot: COMPLETE", log);
         Assert.True(tcvr.HeadRotationEnabled && tcvr.VerticalMoveEnabled && tcvr.HorizontalMoveEnabled && tcvr.TeleportEnabled);
-        Assert.Equal("Greeting", Scene);
+        Assert.Equal("Greeting_Uniform", Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("Tutorial"));
     }
 
