@@ -13,14 +13,7 @@ public class TextSwitcherMixerBehaviour : PlayableBehaviour
 
     public override void OnGraphStart(Playable playable)
     {
-        if (PlayerPrefs.HasKey("Language"))
-        {
-            languageNumber = PlayerPrefs.GetInt("Language");
-        }
-        else
-        {
-            languageNumber = 0;
-        }
+        languageNumber = PlayerPrefs.GetInt("Language");
     }
 
     public override void ProcessFrame(Playable playable, FrameData info, object playerData)
