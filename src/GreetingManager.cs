@@ -67,8 +67,8 @@ public class GreetingManager : MonoBehaviour
         // 特殊文チェック
         cutNun = 0;
         // cutNun becomes one past the highest Special index found. For example, Special0 and
-        // Special2 give 3. It is used as the index into playScenes.
-        for (int i = 0; i < playScenes.Length; i++)
+        // Special2 give 3. It is used as the index into playScenes, so it stays below its length.
+        for (int i = 0; i < playScenes.Length - 1; i++)
         {
             if (PlayerPrefs.HasKey("Special" + i.ToString("0")))
             {

@@ -187,6 +187,11 @@ using System.Collections;
                     // stops one held gesture from grabbing and dropping repeatedly.
                     if (HTM.GetManomotionGesture().mano_gesture_trigger == 1)
                     {//押していてかつアイテムから出てくる光線に触れている時に発動
+                        // While an item is held, a gesture on any item drops the held one, child 0.
+                        if (isCatch && (col.gameObject.tag == "item" || col.gameObject.tag == "itemGrv"))
+                        {
+                            col = transform.GetChild(0).GetComponent<Collider>();
+                        }
                         // "item" objects are only reparented. "itemGrv" objects also switch their
                         // Rigidbody between kinematic and physics.
                         if (col.gameObject.tag == "item")

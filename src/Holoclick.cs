@@ -49,6 +49,11 @@ public class Holoclick : MonoBehaviour
         {
             if (HTM.GetManomotionGesture().mano_gesture_trigger == 1)
             {
+                // While an item is held, a click on any item releases the held one, child 0.
+                if (isCatch && (col.gameObject.tag == "item" || col.gameObject.tag == "itemGrv"))
+                {
+                    col = transform.GetChild(0).GetComponent<Collider>();
+                }
                 //tag==item 인것
                 if (col.gameObject.tag == "item")
                 {

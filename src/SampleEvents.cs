@@ -116,8 +116,9 @@ public class SampleEvents : MonoBehaviour
                     objItem.transform.GetChild(i).gameObject.GetComponentInChildren<CapsuleCollider>().isTrigger = false;
                 }
                 // Detaching comes last because every step above finds the item as child i of
-                // objItem.
+                // objItem. The next item then moves up to child i, so i steps back.
                 objItem.transform.GetChild(i).SetParent(null);
+                i--;
             }
         }
     }

@@ -53,6 +53,7 @@ public class ScreenFadeManager : MonoBehaviour {
 
 	public GameObject ItemSet;
 	private GameObject CharactorSet;
+	private Coroutine audioStopRoutine = null;
 
 
 	public ScreenFadeManager() {
@@ -160,11 +161,13 @@ public class ScreenFadeManager : MonoBehaviour {
 	}
 
 	//初期化
-	private void Start () {
+	private void Awake () {
 		isFade = false;
 	}
 
 	public void AudioPlay () {
+		// A stop still fading out is ended, so it doesn't stop the music started here.
+		if (audioStopRoutine != null) StopCoroutine (audioStopRoutine);
 		// The fade-in coroutine starts before Play, so volume ramps from 0 on the very first
 		// frames.
 		StartCoroutine (ContinuationAction (rate => {
@@ -175,6 +178,7 @@ public class ScreenFadeManager : MonoBehaviour {
 	}
 
 	public void AudioPlay (AudioClip clip){
+		if (audioStopRoutine != null) StopCoroutine (audioStopRoutine);
 		StartCoroutine (ContinuationAction (rate => {
 			AudioManager.volume = Mathf.Lerp (0, 1f, rate);
 		}, 1.5f));
@@ -183,7 +187,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		isPlaying = true;
 	}
 	public void AudioStop () {
-		StartCoroutine (ContinuationAction (rate => {
+		audioStopRoutine = StartCoroutine (ContinuationAction (rate => {
 			AudioManager.volume = Mathf.Lerp (1f, 0, rate);
 		}, 1f, () => {
 			isPlaying = false;
@@ -205,7 +209,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		isFade = true;
 		//フェード演出中は再表示しないように事前に制御する
 		FadeCanvas.SetActive(true);
-		// With times 2, alpha goes 0 to 0.5 at 1 second; the loop ends before rate reaches 1.
+		// With times 2, alpha goes 0 to 0.5 at 1 second and reaches 1 at the end.
 		StartCoroutine(ContinuationAction(rate => {
 			FadeCanvas.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(0, 1, rate);
 		}, times, () => {
@@ -451,9 +455,9 @@ public class ScreenFadeManager : MonoBehaviour {
 		StartCoroutine(WaitAction(() => {
 			if (unload) {
 				// The unload uses names from the previous transition; on a first call these
-				// entries are still null.
-				SceneManager.UnloadSceneAsync (currentSceneName[0]);
-				SceneManager.UnloadSceneAsync (currentSceneName[1]);
+				// entries are still null, so only a scene still loaded is unloaded.
+				if (SceneManager.GetSceneByName (currentSceneName[0]).isLoaded) SceneManager.UnloadSceneAsync (currentSceneName[0]);
+				if (SceneManager.GetSceneByName (currentSceneName[1]).isLoaded) SceneManager.UnloadSceneAsync (currentSceneName[1]);
 			}
 			async.allowSceneActivation = true;
 			asyncTwo.allowSceneActivation = true;
@@ -487,8 +491,9 @@ public class ScreenFadeManager : MonoBehaviour {
 			asyncTwo.allowSceneActivation = false;
 			StartCoroutine(WaitAction(() => {
 				if (unload) {
-					SceneManager.UnloadSceneAsync (currentSceneName[0]);
-					SceneManager.UnloadSceneAsync (currentSceneName[1]);
+					// The Single load of the base scene may already have removed them.
+					if (SceneManager.GetSceneByName (currentSceneName[0]).isLoaded) SceneManager.UnloadSceneAsync (currentSceneName[0]);
+					if (SceneManager.GetSceneByName (currentSceneName[1]).isLoaded) SceneManager.UnloadSceneAsync (currentSceneName[1]);
 				}
 				async.allowSceneActivation = true;
 				asyncTwo.allowSceneActivation = true;
@@ -589,12 +594,13 @@ public class ScreenFadeManager : MonoBehaviour {
 	public IEnumerator ContinuationAction(UnityAction<float> repetition, float endTime = 0.3f, UnityAction callback = null) {
 		float elTime = 0;
 		while (elTime < endTime) {
-			// rate runs from 0 up to just under 1, and the final value 1 is never passed in. With
-			// endTime 0 or less, repetition is never called and only the callback runs.
+			// rate runs from 0 up to just under 1 here; the final value 1 is passed in after the
+			// loop, so with endTime 0 or less only that call and the callback run.
 			repetition(elTime / endTime);
 			elTime += Time.deltaTime;
 			yield return null;
 		}
+		repetition(1f);
 		if (callback != null) {
 			callback();
 		}

@@ -417,6 +417,7 @@ public class TCVRTutorial : MonoBehaviour
         {
             // Raycastが当たらなかったら視線タイマーとサウンドを停止
             gazeTimer = 0f;
+            isGazing = false;
             sound.StopGazeSound();
             if (gazeLoop.gameObject.activeSelf)
             {

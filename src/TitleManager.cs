@@ -276,9 +276,10 @@ public class TitleManager : MonoBehaviour
                         if (!string.IsNullOrEmpty(error))
                         {
                             Debug.Log("Download error: E-01");
+                            ScreenFadeManager.Instance.Loading(false);
+                            OnDownloading(downloadedBytes, totalBytes, fileIndex, dlLength, completed, error);
                         }
-
-                        if (completed)
+                        else if (completed)
                         {
                             strDifferentialName += "_android";
                             ScreenFadeManager.Instance.Loading(false);
@@ -361,7 +362,7 @@ public class TitleManager : MonoBehaviour
                 }
                 else if (PlayerPrefs.HasKey("FirstDownload"))
                 {
-                    if (PlayerPrefs.HasKey("FirstDL" + strVersionKey))
+                    if (!PlayerPrefs.HasKey("FirstDL" + strVersionKey))
                     {
                         txtPopMain.text = strPopMainAlert[languageNum];
                         txtPopAlert.enabled = false;

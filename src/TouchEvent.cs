@@ -28,6 +28,8 @@ public class TouchEvent : MonoBehaviour {
 
 	public void Tap(){
 		this.isLongTap = true;
+		// A loop still waiting from before a Cancel ends, so only one repeats the action.
+		StopAllCoroutines();
 		StartCoroutine(LongTap ());
 	}
 

@@ -59,6 +59,8 @@ public class TouchManager : MonoBehaviour
         // released.
         if (point.pointerEnter == this.gameObject && touchId == -2)
         {
+            // A long-press wait left from the last press ends here, so only one loop runs.
+            StopAllCoroutines();
             touchId = point.pointerId;
             _pointEventData = point;
             isTouch = true;
@@ -88,11 +90,12 @@ public class TouchManager : MonoBehaviour
     public void OnTouchExit(BaseEventData baseEvent)
     {
         PointerEventData point = (PointerEventData)baseEvent;
-        if (point.pointerEnter == this.gameObject && touchId == point.pointerId)
+        if (touchId == point.pointerId)
         {
-            // A release before longPressTime (0.5 s) is judged as a flick or tap. Longer presses
-            // have already fired repeated touch events.
-            if (touchTime < longPressTime)
+            // A release on this object before longPressTime (0.5 s) is judged as a flick or tap.
+            // Longer presses have already fired repeated touch events. A release elsewhere only
+            // ends the press.
+            if (touchTime < longPressTime && point.pointerEnter == this.gameObject)
             {
                 Judgment(point);
             }

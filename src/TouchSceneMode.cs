@@ -556,14 +556,16 @@ public class TouchSceneMode : MonoBehaviour
                                     character.GetComponent<WindManager>().windObject = null;
                                 }
                             }
-                            // Cleared only after the asset callback runs. If the bundle load
-                            // fails, coolPoseChange keeps growing.
+                            // Cleared after the asset callback runs, or when the bundle load
+                            // fails.
                             isPoseChage = false;
                         });
                     }
                     else
                     {
                         Debug.Log("CSLog: Load Error");
+                        ScreenFadeManager.Instance.EndPrefabFade(2.0f);
+                        isPoseChage = false;
                     }
                 });
             }));
@@ -631,6 +633,8 @@ public class TouchSceneMode : MonoBehaviour
                 else
                 {
                     Debug.Log("CSLog: Load Error");
+                    ScreenFadeManager.Instance.EndPrefabFade(2.0f);
+                    isPoseChage = false;
                 }
             });
         }

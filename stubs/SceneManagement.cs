@@ -25,6 +25,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         public Scene(string name) { this.name = name; }
+        public bool isLoaded => Engine.LoadedScenes.Contains(name);
     }
 
     public static class SceneManager
@@ -34,6 +35,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
         public static int sceneCount => Engine.LoadedScenes.Count;
         public static Scene GetSceneAt(int index) => new Scene(Engine.LoadedScenes[index]);
+        public static Scene GetSceneByName(string name) => new Scene(name);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -49,6 +51,8 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            // As in Unity, a scene that is not loaded can't be unloaded.
+            if (!Engine.LoadedScenes.Contains(sceneName)) throw new System.ArgumentException("Scene to unload is invalid");
             var op = new AsyncOperation { sceneName = sceneName, unload = true, startFrame = Engine.Frame };
             operations.Add(op);
             return op;

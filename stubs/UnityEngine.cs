@@ -169,6 +169,8 @@ namespace UnityEngine
             MethodInfo m = Engine.Find(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
+        public void StopCoroutine(Coroutine routine) => routine.done = true;
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component
@@ -339,6 +341,8 @@ namespace UnityEngine
             Advance(c);
             return c;
         }
+
+        internal static void StopCoroutines(MonoBehaviour owner) => Routines.FindAll(c => c.owner == owner).ForEach(c => c.done = true);
 
         static bool Waiting(Coroutine c)
         {

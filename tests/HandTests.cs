@@ -217,6 +217,16 @@ public class HandTests : SceneTest
         Host.Run(0.8f);
         go.SendMessage("OnTriggerStay", ball.GetComponent<Collider>());
         Assert.Null(ball.transform.parent);
+
+        // Holding the ball, a click on another item releases the ball.
+        Host.Run(0.8f);
+        go.SendMessage("OnTriggerStay", ball.GetComponent<Collider>());
+        GameObject cup = Active("Cup");
+        cup.tag = "item";
+        Host.Run(0.8f);
+        go.SendMessage("OnTriggerStay", cup.AddComponent<BoxCollider>());
+        Assert.Null(ball.transform.parent);
+        Assert.Null(cup.transform.parent);
     }
 
     TouchManager touch;
@@ -265,6 +275,23 @@ public class HandTests : SceneTest
         Assert.Equal((1, 1, 1, 3), (taps, ups, downs, drags));
         Press(new Vector2(5, 5), new Vector2(5, 5), 3.8f);
         Assert.Equal(3, taps);
+
+        // A long press released off the panel ends; the next press is tracked again.
+        touch.OnTouchEnter(Pointer(1, Vector2.zero, Vector2.zero));
+        Host.Run(0.7f);
+        PointerEventData off = Pointer(1, Vector2.zero, Vector2.zero);
+        off.pointerEnter = null;
+        touch.OnTouchExit(off);
+        Host.Run(3.5f);
+        Assert.Equal(4, taps);
+        // Pressed again while the last long press still waits: one loop repeats, not two.
+        touch.OnTouchEnter(Pointer(1, Vector2.zero, Vector2.zero));
+        Host.Run(0.7f);
+        touch.OnTouchExit(Pointer(1, Vector2.zero, Vector2.zero));
+        Host.Run(0.1f);
+        touch.OnTouchEnter(Pointer(1, Vector2.zero, Vector2.zero));
+        Host.Run(3.2f);
+        Assert.Equal(6, taps);
     }
 
     [Fact]
@@ -280,6 +307,14 @@ public class HandTests : SceneTest
         ev.Cancel();
         Host.Run(3f);
         Assert.Equal(3, clicks);
+
+        // A Tap soon after Cancel repeats from one loop only.
+        ev.Tap();
+        ev.Cancel();
+        Host.Run(0.5f);
+        ev.Tap();
+        Host.Run(0.6f);
+        Assert.Equal(5, clicks);
     }
 
     [Fact]
@@ -320,9 +355,12 @@ public class HandTests : SceneTest
         events.TapAction();
         Assert.Equal(1, reactions);
 
+        GameObject yoghurt = Item("C_Yoghurt", "Effect");
+        yoghurt.transform.SetParent(holder.transform);
         VRBaseRaycaster.isCatch = true;
         events.ItemRelease();
         Assert.Null(gun.transform.parent);
+        Assert.Null(yoghurt.transform.parent);
         Assert.False(gun.GetComponent<Rigidbody>().isKinematic || gun.GetComponent<BoxCollider>().isTrigger);
         Assert.False(VRBaseRaycaster.isCatch);
     }

@@ -202,6 +202,14 @@ public class RoomTests : SceneTest
         Assert.Null(chara.GetComponent<WindManager>().windObject);
         room.SceneLoadSelecter(false);
         Assert.Equal(fade, FadeSeconds(), 2);
+
+        // Study3's bundle is not on the server: the fade still ends.
+        room.SceneLoadSelecter(true);
+        FadeSeconds();
+        room.SceneLoadSelecter(true);
+        FadeSeconds();
+        Assert.Contains("Log: CSLog: Load Error", log);
+        Assert.False(ScreenFadeManager.isFade);
     }
 
     [Fact]

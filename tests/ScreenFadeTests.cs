@@ -46,15 +46,31 @@ public class ScreenFadeTests : SceneTest
     }
 
     [Fact]
-    public void AdditiveLoadLoadsBothScenes()
+    public void AdditiveLoadsLoadAndUnloadTheirScenes()
     {
-        ScreenFadeManager.Instance.LoadSceneFade("Room", "Chara", 1f);
-        Host.Run(3f);
         var loaded = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) loaded.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+        void Run(float seconds)
+        {
+            Host.Run(seconds);
+            loaded.Clear();
+            for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++) loaded.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+        }
+        // The first transition has no earlier scenes to unload.
+        ScreenFadeManager.currentSceneName = new string[2];
+        ScreenFadeManager.Instance.LoadSceneFade("Room", "Chara", 1f, true);
+        Run(3f);
         Assert.Contains("Room", loaded);
         Assert.Contains("Chara", loaded);
         Assert.Equal(new[] { "Room", "Chara" }, ScreenFadeManager.currentSceneName);
+        Assert.False(ScreenFadeManager.isFade);
+
+        ScreenFadeManager.Instance.LoadSceneFade("Room2", "Chara2", 1f, true);
+        Run(3f);
+        Assert.Equal(new[] { "Title_Download", "Room2", "Chara2" }, loaded);
+        // The Single load of the base scene has already removed Room2 and Chara2.
+        ScreenFadeManager.Instance.LoadSceneFade("Base", "Item", "Chara3", 1f, true);
+        Run(4f);
+        Assert.Equal(new[] { "Base", "Item", "Chara3" }, loaded);
         Assert.False(ScreenFadeManager.isFade);
     }
 
@@ -76,5 +92,13 @@ public class ScreenFadeTests : SceneTest
         Host.Run(0.7f);
         Assert.False(source.isPlaying);
         Assert.False(ScreenFadeManager.isPlaying);
+
+        // Music played again while a stop still fades out keeps playing.
+        ScreenFadeManager.Instance.AudioStop();
+        Host.Run(0.5f);
+        ScreenFadeManager.Instance.AudioPlay();
+        Host.Run(1.6f);
+        Assert.True(source.isPlaying && ScreenFadeManager.isPlaying);
+        Assert.True(source.volume > 0.9f);
     }
 }

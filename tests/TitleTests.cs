@@ -109,6 +109,29 @@ public class TitleTests : SceneTest
     }
 
     [Fact]
+    public void OfflineAfterThisVersionsDownloadChecksDirectly()
+    {
+        Server(true);
+        PlayerPrefs.SetInt("FirstDL1.0.0", 1);
+        PlayerPrefs.SetInt("FirstDownload", 1);
+        Host.Reachability = NetworkReachability.NotReachable;
+        FirstStart();
+        Assert.True(anim.GetBool("DirectCheck"));
+        Assert.False(anim.GetBool("PopOn"));
+    }
+
+    [Fact]
+    public void AMissingDifferentialShowsTheDownloadError()
+    {
+        File.Delete(Path.Combine(Server(true), "differential"));
+        Host.Run(0.5f);
+        anim.Play("DLC", 1);
+        Host.Run(1f);
+        Assert.Null(GameObject.Find("Canvas_Loading(Clone)"));
+        Assert.Equal("Download error\nCheck the network connection and restart.", info.text);
+    }
+
+    [Fact]
     public void AMissingBundleShowsTheDownloadError()
     {
         Server(false);
