@@ -142,8 +142,8 @@ public class ScreenFadeManager : MonoBehaviour {
 
 				//フェード演出の背景を黒塗りする
 				fadeImage.GetComponent<Image>().color = Color.black;
-				// Cached so that the color overloads can tint the fade; FadeIn and two reset it to
-				// black.
+				// Cached so that the color overloads can tint the fade; FadeIn and FadeInLoadedScene
+				// reset it to black.
 				fadeColor = fadeImage.GetComponent<Image>();
 
 				fadeCanvas.transform.SetParent(screenFadeManagerObj.transform);
@@ -334,11 +334,11 @@ public class ScreenFadeManager : MonoBehaviour {
 		StartCoroutine(ContinuationAction(rate => {
 			FadeCanvas.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(0, 1, rate);
 		}, times, () => {
-			// Loading(true) runs after one starts the load, so the panel appears while the scene
-			// is still loading.
+			// Loading(true) runs after LoadScene starts the load, so the panel appears while the
+			// scene is still loading.
 			nextSceneName[0] = name;
 			//指定の時間の間フェード演出を行う。フェード演出後は指定のシーンへ遷移。
-			one (name, times);
+			LoadScene (name, times);
 			Loading(true);
 		}));
 	}
@@ -360,7 +360,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		}, times, () => {
 			nextSceneName[0] = name;
 			//指定の時間の間フェード演出を行う。フェード演出後は指定のシーンへ遷移。
-			one (name, times);
+			LoadScene (name, times);
 			Loading(true);
 		}));
 	}
@@ -385,7 +385,7 @@ public class ScreenFadeManager : MonoBehaviour {
 			nextSceneName[0] = name;
 			nextSceneName[1] = add;
 			//指定の時間の間フェード演出を行う。フェード演出後は指定のシーンへ遷移。
-			one (name, add, times, unload);
+			LoadScene (name, add, times, unload);
 		}));
 	}
 
@@ -408,7 +408,7 @@ public class ScreenFadeManager : MonoBehaviour {
 			nextSceneName[0] = item;
 			nextSceneName[1] = chara;
 			//指定の時間の間フェード演出を行う。フェード演出後は指定のシーンへ遷移。
-			one (name, item, chara, times, unload);
+			LoadScene (name, item, chara, times, unload);
 		}));
 	}
 		/*
@@ -420,7 +420,7 @@ public class ScreenFadeManager : MonoBehaviour {
 	/// 指定したシーンを読み込む。
 	/// </summary>
 	/// <param name="name">Name.</param>
-	private void one(string name, float times) {
+	private void LoadScene(string name, float times) {
 		AsyncOperation async = SceneManager.LoadSceneAsync(name, LoadSceneMode.Single);
 		// Activation is held back so the scene switches only after the fade is fully opaque and
 		// loading has reached 0.9.
@@ -430,7 +430,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		StartCoroutine(WaitAction(() => {
 			async.allowSceneActivation = true;
 			currentSceneName[0] = nextSceneName[0];
-			two(times);
+			FadeInLoadedScene(times);
 			// Loading(false) destroys the panel that LoadSceneFade created; the panel is an
 			// instance in the scene that is being replaced.
 			Loading(false);
@@ -445,7 +445,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		}));
 	}
 
-	private void one(string name, string add, float times, bool unload = false) {
+	private void LoadScene(string name, string add, float times, bool unload = false) {
 		AsyncOperation async = SceneManager.LoadSceneAsync(name, LoadSceneMode.Additive);
 		AsyncOperation asyncTwo = SceneManager.LoadSceneAsync(add, LoadSceneMode.Additive);
 		async.allowSceneActivation = false;
@@ -463,7 +463,7 @@ public class ScreenFadeManager : MonoBehaviour {
 			asyncTwo.allowSceneActivation = true;
 			currentSceneName[0] = nextSceneName[0];
 			currentSceneName[1] = nextSceneName[1];
-			two(times);
+			FadeInLoadedScene(times);
 		}, () => {
 			// シーンの読み込み進捗率が 90% 未満の場合は待機
 			if (async.progress < 0.9f && asyncTwo.progress < 0.9f) {
@@ -473,7 +473,7 @@ public class ScreenFadeManager : MonoBehaviour {
 		}));
 	}
 
-	private void one(string name, string item, string chara, float times, bool unload){
+	private void LoadScene(string name, string item, string chara, float times, bool unload){
 		// The base scene replaces everything first; item and chara are then loaded additively on
 		// top of it.
 		AsyncOperation asyncOne = SceneManager.LoadSceneAsync (name, LoadSceneMode.Single);
@@ -499,7 +499,7 @@ public class ScreenFadeManager : MonoBehaviour {
 				asyncTwo.allowSceneActivation = true;
 				currentSceneName[0] = nextSceneName[0];
 				currentSceneName[1] = nextSceneName[1];
-				two(times);
+				FadeInLoadedScene(times);
 			}, () => {
 				// シーンの読み込み進捗率が 90% 未満の場合は待機
 				if (async.progress < 0.9f && asyncTwo.progress < 0.9f) {
@@ -520,7 +520,7 @@ public class ScreenFadeManager : MonoBehaviour {
 	/// シーン読み込み後のフェードイン演出
 	/// </summary>
 	/// <param name="times">Times.</param>
-	private void two(float times) {
+	private void FadeInLoadedScene(float times) {
 		//指定シーンへ移動完了したら指定の時間の間フェード演出を行う。
 		StartCoroutine(ContinuationAction(rate => {
 			// Alpha returns to 0 over the same times used for the fade out, so a 2 second fade
