@@ -63,7 +63,7 @@ public class FollowTests : SceneTest
         Directory.SetCurrentDirectory(dir);
         try
         {
-            Active("Shooter").AddComponent<ss>();
+            Active("Shooter").AddComponent<ScreenShot>();
             Host.Step();
             Host.PressKey(KeyCode.Space);
             Host.Step();
