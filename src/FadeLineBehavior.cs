@@ -12,13 +12,13 @@ public class FadeLineBehavior : PlayableBehaviour
     /// <summary>
     /// The scene load fires at most once per behaviour, even if the clip plays again.
     /// </summary>
-    private bool flag = true;
+    private bool canLoad = true;
 
     public override void OnBehaviourPlay(Playable playable, FrameData info)
     {
-        if (flag)
+        if (canLoad)
         {
-            flag = false;
+            canLoad = false;
             ScreenFadeManager.Instance.LoadSceneFade(sceneName,2.0f);
         }
     }

@@ -35,7 +35,7 @@ public class GreetingManager : MonoBehaviour
 
     TCVRBehaviour TCVR;
 
-    int cutNun;
+    int cutNum;
 
     bool isTutorial = false;
     bool once = true;
@@ -46,8 +46,8 @@ public class GreetingManager : MonoBehaviour
         // A missing or 0 Language value hides subtitles; any other value shows them.
         if (PlayerPrefs.HasKey("Language"))
         {
-            int plusNum = PlayerPrefs.GetInt("Language");
-            if (plusNum != 0)
+            int languageNum = PlayerPrefs.GetInt("Language");
+            if (languageNum != 0)
             {
                 objSubTitleCanvas.SetActive(true);
             }
@@ -65,14 +65,14 @@ public class GreetingManager : MonoBehaviour
         PlayerPrefs.SetInt("Greeting", 0);
 
         // 特殊文チェック
-        cutNun = 0;
-        // cutNun becomes one past the highest Special index found. For example, Special0 and
+        cutNum = 0;
+        // cutNum becomes one past the highest Special index found. For example, Special0 and
         // Special2 give 3. It is used as the index into playScenes, so it stays below its length.
         for (int i = 0; i < playScenes.Length - 1; i++)
         {
             if (PlayerPrefs.HasKey("Special" + i.ToString("0")))
             {
-                cutNun = i + 1;
+                cutNum = i + 1;
             }
         }
 
@@ -230,15 +230,15 @@ public class GreetingManager : MonoBehaviour
 
     IEnumerator GetTCVR()
     {
-        bool flag = false;
+        bool hasTCVR = false;
 
-        while (flag == false)
+        while (hasTCVR == false)
         {
             TCVR = TCVRBehaviour.Instance;
 
             if (TCVR != null)
             {
-                flag = true;
+                hasTCVR = true;
                 Debug.Log("TCVR取得");
             }
             else
@@ -253,14 +253,14 @@ public class GreetingManager : MonoBehaviour
     IEnumerator TimelinePlay()
     {
         // セットしidとPlay
-        director.playableAsset = playScenes[cutNun];
+        director.playableAsset = playScenes[cutNum];
         // Evaluate builds the graph. It is retried once per second until the graph is valid, and
         // only then played.
         director.Evaluate();
         while (!director.playableGraph.IsValid())
         {
             // 再度セットしてirとPlay
-            director.playableAsset = playScenes[cutNun];
+            director.playableAsset = playScenes[cutNum];
             director.Evaluate();
             Debug.Log("@CSRS : PlayableGraph Invalid");
             yield return new WaitForSeconds(1);

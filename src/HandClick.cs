@@ -99,12 +99,12 @@ using System.Collections;
                     {
                         // Finds a child named "SplashEffect" under the gun's first child; that
                         // node's first child carries the particle system.
-                        int childNo = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.childCount;
-                        for (int childCount = 0; childCount < childNo; childCount++)
+                        int count = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.childCount;
+                        for (int i = 0; i < count; i++)
                         {
-                            if ("SplashEffect" == gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(childCount).gameObject.name)
+                            if ("SplashEffect" == gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(i).gameObject.name)
                             {
-                                _ps = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(childCount).gameObject.transform.GetChild(0).GetComponent<ParticleSystem>();
+                                _ps = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(i).gameObject.transform.GetChild(0).GetComponent<ParticleSystem>();
                             }
                         }
                         // Skips the use while earlier particles are still alive. autoFire is not
@@ -127,13 +127,13 @@ using System.Collections;
                     {
                         // Same lookup and particle wait as the water gun, with a node named
                         // "Effect".
-                        int childNo = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.childCount;
+                        int count = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.childCount;
 
-                        for (int childCount = 0; childCount < childNo; childCount++)
+                        for (int i = 0; i < count; i++)
                         {
-                            if ("Effect" == gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(childCount).gameObject.name)
+                            if ("Effect" == gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(i).gameObject.name)
                             {
-                                _ps = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(childCount).gameObject.transform.GetChild(0).GetComponent<ParticleSystem>();
+                                _ps = gameObject.transform.GetChild(0).gameObject.transform.GetChild(0).gameObject.transform.GetChild(i).gameObject.transform.GetChild(0).GetComponent<ParticleSystem>();
                             }
                         }
                         if (_ps.particleCount > 0)

@@ -24,7 +24,7 @@ public class LocalizeManager : MonoBehaviour {
 	/// Index into each LocalizeText entry's txt array: 0 is Japanese, 1 is English.
 	/// </summary>
 	private int languagenum;
-	private bool flag;
+	private bool isLocalizing;
 
 	/// <summary>
 	/// Check Lenguage
@@ -51,11 +51,11 @@ public class LocalizeManager : MonoBehaviour {
 	public void Localizing () {
 		// While a swap coroutine is running, further calls are ignored and the new language is not
 		// read.
-		if (flag) {
+		if (isLocalizing) {
 			return;
 		} else {
 			languagenum = PlayerPrefs.GetInt ("Language");
-			flag = true;
+			isLocalizing = true;
 
 			StartCoroutine (StartLocalize ());
 		}
@@ -73,6 +73,6 @@ public class LocalizeManager : MonoBehaviour {
 			// Changes one label per frame instead of all of them at once.
 			yield return null;
 		}
-		flag = false;
+		isLocalizing = false;
 	}
 }

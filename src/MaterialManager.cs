@@ -38,8 +38,8 @@ public class MaterialManager : MonoBehaviour
                     // then clamps it to 1.
                     if (go[i].GetComponent<Renderer>().materials[index].GetFloat("_Mix_BlendTexture") < 1)
                     {
-                        float tmp = go[i].GetComponent<Renderer>().materials[index].GetFloat("_Mix_BlendTexture");
-                        go[i].GetComponent<Renderer>().materials[index].SetFloat("_Mix_BlendTexture", tmp + val);
+                        float blend = go[i].GetComponent<Renderer>().materials[index].GetFloat("_Mix_BlendTexture");
+                        go[i].GetComponent<Renderer>().materials[index].SetFloat("_Mix_BlendTexture", blend + val);
                         sampleValue = go[i].GetComponent<Renderer>().materials[index].GetFloat("_Mix_BlendTexture");
                     }
                     else

@@ -11,9 +11,9 @@ public class NearEyelid : MonoBehaviour
     private LayerMask _FaceLayer;
     [SerializeField]
     private Animator charaAnimator;
-    private bool flag = false;
+    private bool isNear = false;
     private float sample = 0;
-    private float tmp = 0;
+    private float lastSample = 0;
     private float timer = 0;
 
     // Start is called before the first frame update
@@ -32,18 +32,18 @@ public class NearEyelid : MonoBehaviour
         {
             timer = 0;
             // sample changed, so contact happened. Store the snapshot and keep Near set.
-            if (tmp != sample)
+            if (lastSample != sample)
             {
-                tmp = sample;
+                lastSample = sample;
             }
             else
             {
                 // No contact for a whole window clears Near even if no exit message arrived.
                 // Release takes 3 to 6 s after contact stops.
-                if (flag)
+                if (isNear)
                 {
                     charaAnimator.SetBool("Near", false);
-                    flag = false;
+                    isNear = false;
                 }
             }
         }
@@ -59,7 +59,7 @@ public class NearEyelid : MonoBehaviour
             {
                 charaAnimator.SetBool("Near", true);
             }
-            flag = true;
+            isNear = true;
         }
     }
     private void OnTriggerExit(Collider collider)
@@ -71,7 +71,7 @@ public class NearEyelid : MonoBehaviour
             {
                 charaAnimator.SetBool("Near", false);
             }
-            flag = false;
+            isNear = false;
         }
     }
 

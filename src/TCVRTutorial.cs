@@ -486,16 +486,16 @@ public class TCVRTutorial : MonoBehaviour
     {
         isFollowing = true;
 
-        float cmp = 0f;
+        float rate = 0f;
         Quaternion headRot = tcvr.playerCamera.transform.rotation;
         Quaternion uiRot = playerCanvas.rotation;
 
-        while (cmp <= 1f)
+        while (rate <= 1f)
         {
             // Slerps from the already moved uiRot with a growing factor, so it eases in and
-            // reaches headRot once cmp is 1.
-            uiRot = Quaternion.Slerp(uiRot, headRot, cmp);
-            cmp += Time.deltaTime;
+            // reaches headRot once rate is 1.
+            uiRot = Quaternion.Slerp(uiRot, headRot, rate);
+            rate += Time.deltaTime;
             // Only yaw is copied so the canvas stays upright whatever the head pitch.
             playerCanvas.eulerAngles = new Vector3(0f, uiRot.eulerAngles.y, 0f);
             yield return new WaitForFixedUpdate();

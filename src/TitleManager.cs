@@ -445,26 +445,26 @@ public class TitleManager : MonoBehaviour
     // ネットワークの状態
     private bool NetworkCheck()
     {
-        bool _b = false;
+        bool isReachable = false;
         switch (Application.internetReachability)
         {
             case NetworkReachability.NotReachable:
                 // ネットワークには到達不可                
                 Debug.Log("ネットワークには到達不可");
-                _b = false;
+                isReachable = false;
                 break;
             case NetworkReachability.ReachableViaCarrierDataNetwork:
                 // キャリアデータネットワーク経由で到達可能
                 Debug.Log("キャリアデータネットワーク経由で到達可能");
-                _b = true;
+                isReachable = true;
                 break;
             case NetworkReachability.ReachableViaLocalAreaNetwork:
                 // WiFiまたはケーブル経由で到達可能
                 Debug.Log("Wifiまたはケーブル経由で到達可能");
-                _b = true;
+                isReachable = true;
                 break;
         }
-        return _b;
+        return isReachable;
     }
 
     // スキップ
@@ -691,8 +691,8 @@ public class TitleManager : MonoBehaviour
             btnCancel.interactable = false;
 
             AssetBundleManager.Unload(string.Empty);
-            bool _f = Caching.ClearCache();
-            if (_f)
+            bool isCleared = Caching.ClearCache();
+            if (isCleared)
             {
                 Debug.Log("キャッシュ削除完了");
                 PlayerPrefs.DeleteKey("FirstDL" + strVersionKey);

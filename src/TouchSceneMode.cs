@@ -330,7 +330,7 @@ public class TouchSceneMode : MonoBehaviour
                         SphereCollider temp = objCatchHand.GetComponent<SphereCollider>();
                         // Moves the grab sphere far from the hand so it cannot touch anything,
                         // without disabling the object.
-                        temp.center = new Vector3(500, 500, 500);
+                        objCatchHand.GetComponent<SphereCollider>().center = new Vector3(500, 500, 500);
                         objModeCol.GetComponentInChildren<Image>().sprite = sprThumb[0];
                         Debug.Log("モード変更：さむコンモード");
                     }
@@ -489,7 +489,7 @@ public class TouchSceneMode : MonoBehaviour
         coolPoseChange = 0.0f;
 
         //アイテム削除
-        GameObject temp = null;
+        GameObject fan = null;
 
         if (ItemSet != null)
         {
@@ -531,10 +531,10 @@ public class TouchSceneMode : MonoBehaviour
                                     // The Fan tag is searched after the new items exist, so the
                                     // wind follows this situation's fan or is cleared when it has
                                     // none.
-                                    temp = GameObject.FindGameObjectWithTag("Fan");
-                                    if (temp != null)
+                                    fan = GameObject.FindGameObjectWithTag("Fan");
+                                    if (fan != null)
                                     {
-                                        character.GetComponent<WindManager>().windObject = temp.transform;
+                                        character.GetComponent<WindManager>().windObject = fan.transform;
                                     }
                                     else
                                     {
@@ -546,10 +546,10 @@ public class TouchSceneMode : MonoBehaviour
                             {
                                 ScreenFadeManager.Instance.EndPrefabFade(2.0f);
 
-                                temp = GameObject.FindGameObjectWithTag("Fan");
-                                if (temp != null)
+                                fan = GameObject.FindGameObjectWithTag("Fan");
+                                if (fan != null)
                                 {
-                                    character.GetComponent<WindManager>().windObject = temp.transform;
+                                    character.GetComponent<WindManager>().windObject = fan.transform;
                                 }
                                 else
                                 {
@@ -602,10 +602,10 @@ public class TouchSceneMode : MonoBehaviour
                             {
                                 ScreenFadeManager.Instance.EndPrefabFade(2.0f);
 
-                                temp = GameObject.FindGameObjectWithTag("Fan");
-                                if (temp != null)
+                                fan = GameObject.FindGameObjectWithTag("Fan");
+                                if (fan != null)
                                 {
-                                    character.GetComponent<WindManager>().windObject = temp.transform;
+                                    character.GetComponent<WindManager>().windObject = fan.transform;
                                 }
                                 else
                                 {
@@ -617,10 +617,10 @@ public class TouchSceneMode : MonoBehaviour
                         {
                             ScreenFadeManager.Instance.EndPrefabFade(2.0f);
 
-                            temp = GameObject.FindGameObjectWithTag("Fan");
-                            if (temp != null)
+                            fan = GameObject.FindGameObjectWithTag("Fan");
+                            if (fan != null)
                             {
-                                character.GetComponent<WindManager>().windObject = temp.transform;
+                                character.GetComponent<WindManager>().windObject = fan.transform;
                             }
                             else
                             {
@@ -990,8 +990,8 @@ public class TouchSceneMode : MonoBehaviour
     {
         ScreenFadeManager.Instance.FadeOut(0.6f, () =>
         {
-            GameObject TevcvManager = Camera.main.transform.parent.parent.gameObject;
-            TevcvManager.transform.position = new Vector3(obj.position.x, 0, obj.position.z);
+            GameObject tcvrManager = Camera.main.transform.parent.parent.gameObject;
+            tcvrManager.transform.position = new Vector3(obj.position.x, 0, obj.position.z);
             ScreenFadeManager.Instance.FadeIn(0.6f, null);
         });
     }
@@ -1002,13 +1002,13 @@ public class TouchSceneMode : MonoBehaviour
     /// </summary>
     IEnumerator GetTCVR()
     {
-        bool Onece = false;
+        bool hasTCVR = false;
         do
         {
             TCVR = TCVRBehaviour.Instance;
             if (TCVR != null)
             {
-                Onece = true;
+                hasTCVR = true;
 
                 Debug.Log("TCVR取得");
                 switch (PlayerPrefs.GetInt("TCVR"))
@@ -1038,6 +1038,6 @@ public class TouchSceneMode : MonoBehaviour
             }
 
             yield return null;
-        } while (Onece == false);
+        } while (hasTCVR == false);
     }
 }

@@ -52,20 +52,20 @@ namespace ABDM
         /// lists a non-zero size. Example: sizes 100, 0, 50 for versions 0–2 with nowVer 0 give 50,
         /// sum 50, count 1.
         /// </summary>
-        public static DifInfo CalculateDifferential(ABDifferentialData dd, int nowVer)
+        public static DifInfo CalculateDifferential(ABDifferentialData data, int nowVer)
         {
-            DifInfo di = new DifInfo();
+            DifInfo difInfo = new DifInfo();
 
-            int lastVer = dd.DifferentialSize.Count - 1;
+            int lastVer = data.DifferentialSize.Count - 1;
             // At the last version this returns an empty DifInfo with bundles null. The exception
             // is when the last version is 0 and AssetVersion is not stored as 0; that case is
             // treated as a fresh install and version 0 is counted.
             if (nowVer == lastVer)
             {
                 if (nowVer != 0)
-                    return di;
+                    return difInfo;
                 if (PlayerPrefs.HasKey("AssetVersion") && PlayerPrefs.GetInt("AssetVersion") == 0)
-                    return di;
+                    return difInfo;
 
                 nowVer--;
             }
@@ -75,28 +75,28 @@ namespace ABDM
                 nowVer--;
             }
 
-            di.bundles = new List<uint>();
+            difInfo.bundles = new List<uint>();
             // bundles gets one slot more than the latest version's CRC count. Every older
             // version's bundleSize must be at least that CRC count long.
-            for (int i = 0; i <= dd.DifferentialSize[lastVer].crc.Count; i++)
+            for (int i = 0; i <= data.DifferentialSize[lastVer].crc.Count; i++)
             {
-                di.bundles.Add(0);
+                difInfo.bundles.Add(0);
             }
             for (int v = lastVer; v > nowVer; v--)
             {
-                for (int i = 0; i < dd.DifferentialSize[lastVer].crc.Count; i++)
+                for (int i = 0; i < data.DifferentialSize[lastVer].crc.Count; i++)
                 {
                     // A slot that is already filled is skipped, so the newer version's size wins.
-                    if (di.bundles[i] == 0 && dd.DifferentialSize[v].bundleSize[i] != 0)
+                    if (difInfo.bundles[i] == 0 && data.DifferentialSize[v].bundleSize[i] != 0)
                     {
-                        di.bundles[i] = dd.DifferentialSize[v].bundleSize[i];
-                        di.sumSize += di.bundles[i];
-                        di.count += 1;
+                        difInfo.bundles[i] = data.DifferentialSize[v].bundleSize[i];
+                        difInfo.sumSize += difInfo.bundles[i];
+                        difInfo.count += 1;
                     }
                 }
             }
 
-            return di;
+            return difInfo;
         }
 
     }
