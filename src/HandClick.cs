@@ -337,8 +337,7 @@ using System.Collections;
         public LayerMask NoToMask(int layerNo)
         {
             // Converts a layer index to a one-bit mask. For example, layer 5 gives 1 << 5 = 32.
-            LayerMask mask = (LayerMask)(1 << layerNo);
-            return mask;
+            return 1 << layerNo;
         }
         IEnumerator Emit()
         {

@@ -120,7 +120,6 @@ public class HandManager : MonoBehaviour
     public LayerMask NoToMask(int layerNo)
     {
         // For example, layer 5 gives mask value 32.
-        LayerMask layer = 1 << layerNo;
-        return layer;
+        return 1 << layerNo;
     }
 }

@@ -82,7 +82,6 @@ public class NearEyelid : MonoBehaviour
     /// </summary>
     public LayerMask NoToMask(int layerNo)
     {
-        LayerMask layer = 1 << layerNo;
-        return layer;
+        return 1 << layerNo;
     }
 }

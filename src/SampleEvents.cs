@@ -130,8 +130,7 @@ public class SampleEvents : MonoBehaviour
         {
             // This reads objItem's first child rather than item. It expects a grandchild path
             // holding "screen" and "Camera".
-            Transform child = objItem.transform.GetChild(0);
-            child = child.GetChild(0);
+            Transform child = objItem.transform.GetChild(0).GetChild(0);
             child.Find("screen").gameObject.SetActive(true);
             child.Find("Camera").gameObject.SetActive(false);
         }

@@ -565,7 +565,7 @@ public class TCVRTutorial : MonoBehaviour
             tween.ShowTipsPanel(false, () =>
             {
                 // Relies on enum order; TELEPORT_1, TELEPORT_2 and COMPLETE all count as the end.
-                if ((int)currentPhase >= (int)TutorialPhase.TELEPORT_1)
+                if (currentPhase >= TutorialPhase.TELEPORT_1)
                 {
                     TCVRBlink.Instance.Blink(0.5f, 0.5f, Color.white,
                         () =>

@@ -556,22 +556,17 @@ public class TitleManager : MonoBehaviour
     //Bytesを計算
     private string CalculateBytes(uint b)
     {
-        uint n = 0;
         if (b > 1024 * 1024)
         {
-            n = b / (1024 * 1024);
-            return n.ToString() + "MB";
+            return (b / (1024 * 1024)).ToString() + "MB";
         }
         else if (b > 1024)
         {
-            n = b / 1024;
-            return n.ToString() + "KB";
+            return (b / 1024).ToString() + "KB";
         }
         else
         {
-            n = b;
-
-            return n.ToString() + "Byte";
+            return b.ToString() + "Byte";
         }
     }
 
@@ -637,10 +632,10 @@ public class TitleManager : MonoBehaviour
         {
             //各アセットバンドルのダウンロードとメモリ上に読み込んだ合計バイト数から、
             //全体の進捗状態を計算する
-            float progress = (float)downloadedBytes / (float)totalBytes;
+            float progress = (float)downloadedBytes / totalBytes;
             int progressInPercents = (int)(progress * 100f);
             imgDownloadBar.fillAmount = progress;
-            txtDownloadState.text = progressInPercents.ToString() + "";
+            txtDownloadState.text = progressInPercents.ToString();
 
             if (progress < 0.01f)
             {
@@ -675,7 +670,7 @@ public class TitleManager : MonoBehaviour
 
             if (totalBytes.ToString() == string.Empty) txtDownloadSize.text = string.Empty;
             else txtDownloadSize.text = downloadedBytes.ToString() + " / " + totalBytes.ToString() + " byte";
-            txtDownloadIndex.text = (fileIndex + 1).ToString() + "/" + (dlLength).ToString();
+            txtDownloadIndex.text = (fileIndex + 1).ToString() + "/" + dlLength.ToString();
         }
     }
 

@@ -678,7 +678,7 @@ public class TitleMenuManager : MonoBehaviour
     {
 
         if (!canPushButton) return;
-        canPushButton &= false;
+        canPushButton = false;
 
         objDontTouchPanel.SetActive(true);
         StartCoroutine(DontTouchButton(times));

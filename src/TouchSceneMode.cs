@@ -200,8 +200,7 @@ public class TouchSceneMode : MonoBehaviour
         if (PlayerPrefs.GetInt("TCVR") != 2)
         {
             //プレイヤーのカメラを上へ
-            Vector3 tempHead = playerHead.transform.localPosition;
-            playerHead.transform.localPosition = tempHead + new Vector3(0, 1.6f, 0);
+            playerHead.transform.localPosition += new Vector3(0, 1.6f, 0);
 
             //音楽プレイヤーを正面に
             if (PlayerPrefs.GetInt("TCVR") == 0)
@@ -315,8 +314,7 @@ public class TouchSceneMode : MonoBehaviour
                             ManomotionMode(false);
                         }
 
-                        SphereCollider temp = objCatchHand.GetComponent<SphereCollider>();
-                        temp.center = new Vector3(0, 0, 0);
+                        objCatchHand.GetComponent<SphereCollider>().center = new Vector3(0, 0, 0);
                         objModeCol.GetComponentInChildren<Image>().sprite = sprThumb[1];
                         Debug.Log("モード変更：操作モード");
                     }
@@ -327,7 +325,6 @@ public class TouchSceneMode : MonoBehaviour
                             ManomotionMode(true);
                         }
 
-                        SphereCollider temp = objCatchHand.GetComponent<SphereCollider>();
                         // Moves the grab sphere far from the hand so it cannot touch anything,
                         // without disabling the object.
                         objCatchHand.GetComponent<SphereCollider>().center = new Vector3(500, 500, 500);
@@ -521,8 +518,7 @@ public class TouchSceneMode : MonoBehaviour
                             // another 1.8 seconds.
                             if (coolPoseChange < minChangeTime)
                             {
-                                float time = 0.0f;
-                                time = minChangeTime - coolPoseChange;
+                                float time = minChangeTime - coolPoseChange;
 
                                 StartCoroutine(CustomCoroutine.WaitAction(() =>
                                 {
@@ -595,8 +591,7 @@ public class TouchSceneMode : MonoBehaviour
                         // For example, 3.0 - 0.5 gives a 2.5 second wait.
                         if (coolPoseChange < minChangeTime)
                         {
-                            float time = 0.0f;
-                            time = minChangeTime - coolPoseChange;
+                            float time = minChangeTime - coolPoseChange;
 
                             StartCoroutine(CustomCoroutine.WaitAction(() =>
                             {
